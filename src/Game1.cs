@@ -57,7 +57,7 @@ namespace FlyByShooting
         private bool MusicOn = true;
 
         private int ReachedScore;
-        private int HighScorePos;
+        private int HighScorePos = -1;
         private bool NameEditing = false;
 
         Song Music1;
@@ -333,9 +333,10 @@ namespace FlyByShooting
                             HighScores[j].score = HighScores[j - 1].score;
                         }
                         // The name starts empty and is typed in through EnterName on the following
-                        // frames.
+                        // frames; the Q that is down now is not typed into it.
                         HighScores[HighScorePos].name = "";
                         HighScores[HighScorePos].score = score; 
+                        currentNameKeyboardState = currentKeyboardState;
                     }
                     if (HighScorePos != -1)
                         NameEditing = true;  

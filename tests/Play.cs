@@ -65,6 +65,27 @@ namespace FlyByShooting.Tests
             }
         }
 
+        /// <summary>
+        /// Steps frames with no key down until done is true, at most the given number of frames.
+        /// </summary>
+        public bool Until(Func<bool> done, int frames)
+        {
+            for (int i = 0; i < frames && !done(); i++)
+                Frame();
+            return done();
+        }
+
+        /// <summary>
+        /// Makes the next frame spawn a bee at height y through Game1's own spawning code.
+        /// </summary>
+        public void Spawn(int y)
+        {
+            this["spawnTimer"] = 1.0;
+            Dice.Answer = (min, max) => max == 4 ? 1 : max == 501 ? y : min;
+            Frame();
+            Dice.Answer = (min, max) => min;
+        }
+
         public object this[string name]
         {
             get { return Get(Game, name); }
