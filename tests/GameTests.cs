@@ -145,7 +145,7 @@ namespace FlyByShooting.Tests
                 object green = Bee(play);
                 Assert.False((bool)Play.Get(green, "Spider"));
                 play.Press(Keys.F);
-                Assert.True(play.Until(() => (int)Play.Get(green, "Strength") == 1, 100));
+                Assert.True(play.Until(() => Active(play, "Player1Bullets").Length == 0, 100));
                 Assert.False((bool)Play.Get(green, "Exploding"));
                 Assert.Equal(10, Score(play));
                 play.Press(Keys.F);
