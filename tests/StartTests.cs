@@ -1,4 +1,3 @@
-using FlyByShooting;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Media;
 using Xunit;
