@@ -88,7 +88,7 @@ namespace FlyByShooting.Tests
         public object this[string name]
         {
             get { return Get(Game, name); }
-            set { typeof(Game1).GetField(name, Fields).SetValue(Game, value); }
+            set { Set(Game, name, value); }
         }
 
         public static object Get(object owner, string name)
