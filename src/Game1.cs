@@ -188,10 +188,10 @@ namespace FlyByShooting
 
             BulletOrigin = new Vector2(BulletTexture.Width / 2, BulletTexture.Height / 2);
 
-            Bullet1EnemyTextureData = new Color[BulletTexture.Width * BulletTexture.Height];
+            Bullet1EnemyTextureData = new Color[Bullet1EnemyTexture.Width * Bullet1EnemyTexture.Height];
             Bullet1EnemyTexture.GetData(Bullet1EnemyTextureData);
 
-            Bullet1EnemyOrigin = new Vector2(BulletTexture.Width / 2, BulletTexture.Height / 2);
+            Bullet1EnemyOrigin = new Vector2(Bullet1EnemyTexture.Width / 2, Bullet1EnemyTexture.Height / 2);
 
             Player1 = new Bee();
             Player1.Active = true;
@@ -584,7 +584,7 @@ namespace FlyByShooting
                                             EnemyBullets[y].Position.X = EnemyBees[x].Position.X - 28;
                                             EnemyBullets[y].Position.Y = EnemyBees[x].Position.Y + 5;
                                             //calculate angle towards player
-                                            double random = Math.Atan((EnemyBullets[y].Position.Y - Player1.Position.Y) / (EnemyBullets[y].Position.X - Player1.Position.X));
+                                            double random = Math.Atan2(EnemyBullets[y].Position.Y - Player1.Position.Y, EnemyBullets[y].Position.X - Player1.Position.X);
                                             double r = MathHelper.ToDegrees((float)random);
                                             // Convert.ToInt32 rounds to the nearest whole degree,
                                             // so the aim can be off by up to half a degree.
@@ -869,6 +869,7 @@ namespace FlyByShooting
 
             //reset the player
             Player1.Active = true;
+            Player1.Exploding = false;
             Player1.Position.X = 50;
             Player1.Position.Y = 200;
 
@@ -1013,7 +1014,7 @@ namespace FlyByShooting
                     if (Player1.Rectangle.Intersects(spriteRectangle2))
                     {
                         if (IntersectPixels(Player1.Transform, Player1.Texture.Width, Player1.Texture.Height, Player1.TextureData,
-                                            spriteTransform2, BulletTexture.Width, BulletTexture.Height, BulletTextureData))
+                                            spriteTransform2, Bullet1EnemyTexture.Width, Bullet1EnemyTexture.Height, Bullet1EnemyTextureData))
                         {
                             colliderID = bulletID;
                         }

@@ -42,6 +42,7 @@ namespace FlyByShooting.Tests
                 play.Spawn(300);
                 play["score"] = 7;
                 Play.Set(player, "Strength", 1);
+                Play.Set(player, "Exploding", true);
                 play.Press(Keys.Q);
 
                 play.Press(Keys.S);
@@ -50,6 +51,7 @@ namespace FlyByShooting.Tests
                 Assert.Equal("PHASE1", play["gamePhase"].ToString());
                 Assert.Equal(new Vector2(50, 200), Play.Get(player, "Position"));
                 Assert.Equal(3, Play.Get(player, "Strength"));
+                Assert.False((bool)Play.Get(player, "Exploding"));
                 Assert.Empty(Active(play, "EnemyBees"));
                 Assert.Empty(Active(play, "Player1Bullets"));
                 Assert.Empty(Active(play, "EnemyBullets"));
@@ -178,8 +180,15 @@ namespace FlyByShooting.Tests
                 object player = play["Player1"];
                 Play.Set(player, "Position", new Vector2(500, 350));
                 play.Spawn(150);
+                object bee = Bee(play);
                 // Every bee fires on every frame.
                 play.Dice.Answer = (min, max) => max == 101 ? 1 : min;
+                // Left of the player, the bee fires to the right, at it.
+                Play.Set(bee, "Position", new Vector2(300, 150));
+                play.Frame();
+                Vector2 shot = (Vector2)Play.Get(Active(play, "EnemyBullets").Single(), "Position");
+                Assert.True(shot.X > 297 - 28);
+                Play.Set(bee, "Position", new Vector2(847, 150));
                 Assert.True(play.Until(() => (bool)Play.Get(player, "Exploding"), 300));
                 Assert.Equal(0, Play.Get(player, "Strength"));
 
