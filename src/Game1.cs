@@ -945,7 +945,7 @@ namespace FlyByShooting
         /// </summary>
         public int CheckEnemyBeeWithBulletCollision(int beeID)
         {
-            int colliderID = -1;
+            int colliderID = NO_COLLISION;
 
             //Calculate transform for this enemy bee
             EnemyBees[beeID].Transform = Matrix.CreateTranslation(new Vector3(-EnemyBees[beeID].Origin, 0f)) *
@@ -990,7 +990,7 @@ namespace FlyByShooting
         /// </summary>
         public int CheckPlayerWithBulletCollision()
         {
-            int colliderID = -1;
+            int colliderID = NO_COLLISION;
 
             //Calculate transform for this player ship
             Player1.Transform = Matrix.CreateTranslation(new Vector3(-Player1.Origin, 0f)) *
