@@ -584,11 +584,11 @@ namespace FlyByShooting
                                             EnemyBullets[y].Position.X = EnemyBees[x].Position.X - 28;
                                             EnemyBullets[y].Position.Y = EnemyBees[x].Position.Y + 5;
                                             //calculate angle towards player
-                                            double random = Math.Atan2(EnemyBullets[y].Position.Y - Player1.Position.Y, EnemyBullets[y].Position.X - Player1.Position.X);
-                                            double r = MathHelper.ToDegrees((float)random);
+                                            double radians = Math.Atan2(EnemyBullets[y].Position.Y - Player1.Position.Y, EnemyBullets[y].Position.X - Player1.Position.X);
+                                            double degrees = MathHelper.ToDegrees((float)radians);
                                             // Convert.ToInt32 rounds to the nearest whole degree,
                                             // so the aim can be off by up to half a degree.
-                                            EnemyBullets[y].Angle = 180 + Convert.ToInt32(r);
+                                            EnemyBullets[y].Angle = 180 + Convert.ToInt32(degrees);
 
                                             break;
                                         }
