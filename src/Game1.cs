@@ -958,20 +958,20 @@ namespace FlyByShooting
             for (int bulletID = 0; bulletID < maxBullets; bulletID++)
             {
                 // Calculate transform for this player bullet
-                Matrix spriteTransform2 = Matrix.CreateTranslation(new Vector3(-BulletOrigin, 0f)) *
+                Matrix bulletTransform = Matrix.CreateTranslation(new Vector3(-BulletOrigin, 0f)) *
                     Matrix.CreateRotationZ(MathHelper.ToRadians(0)) *
                     Matrix.CreateTranslation(new Vector3(Player1Bullets[bulletID].Position, 0f));
 
                 // The bullet box is computed before the Active check, so all maxBullets slots cost
                 // this work on every call.
-                Rectangle spriteRectangle2 = CalculateBoundingRectangle(new Rectangle(0, 0, BulletTexture.Width, BulletTexture.Height), spriteTransform2);
+                Rectangle bulletRectangle = CalculateBoundingRectangle(new Rectangle(0, 0, BulletTexture.Width, BulletTexture.Height), bulletTransform);
 
                 if (Player1Bullets[bulletID].Active == true)
                 {
-                    if (EnemyBees[beeID].Rectangle.Intersects(spriteRectangle2))
+                    if (EnemyBees[beeID].Rectangle.Intersects(bulletRectangle))
                     {
                         if (IntersectPixels(EnemyBees[beeID].Transform, EnemyBees[beeID].Texture.Width, EnemyBees[beeID].Texture.Height, EnemyBees[beeID].TextureData,
-                                            spriteTransform2, BulletTexture.Width, BulletTexture.Height, BulletTextureData))
+                                            bulletTransform, BulletTexture.Width, BulletTexture.Height, BulletTextureData))
                         {
                             colliderID = bulletID;
                         }
@@ -1003,18 +1003,18 @@ namespace FlyByShooting
             for (int bulletID = 0; bulletID < maxBullets; bulletID++)
             {
                 // Calculate transform for this enemy bullet
-                Matrix spriteTransform2 = Matrix.CreateTranslation(new Vector3(-Bullet1EnemyOrigin, 0f)) *
+                Matrix bulletTransform = Matrix.CreateTranslation(new Vector3(-Bullet1EnemyOrigin, 0f)) *
                     Matrix.CreateRotationZ(MathHelper.ToRadians(0)) *
                     Matrix.CreateTranslation(new Vector3(EnemyBullets[bulletID].Position, 0f));
 
-                Rectangle spriteRectangle2 = CalculateBoundingRectangle(new Rectangle(0, 0, Bullet1EnemyTexture.Width, Bullet1EnemyTexture.Height), spriteTransform2);
+                Rectangle bulletRectangle = CalculateBoundingRectangle(new Rectangle(0, 0, Bullet1EnemyTexture.Width, Bullet1EnemyTexture.Height), bulletTransform);
 
                 if (EnemyBullets[bulletID].Active == true)
                 {
-                    if (Player1.Rectangle.Intersects(spriteRectangle2))
+                    if (Player1.Rectangle.Intersects(bulletRectangle))
                     {
                         if (IntersectPixels(Player1.Transform, Player1.Texture.Width, Player1.Texture.Height, Player1.TextureData,
-                                            spriteTransform2, Bullet1EnemyTexture.Width, Bullet1EnemyTexture.Height, Bullet1EnemyTextureData))
+                                            bulletTransform, Bullet1EnemyTexture.Width, Bullet1EnemyTexture.Height, Bullet1EnemyTextureData))
                         {
                             colliderID = bulletID;
                         }
